@@ -1,4 +1,4 @@
-// The game's jobs, played through the example's scenes and commands on the stand-in's frames.
+// What the game does, played through the example's scenes and commands on the stand-in's frames.
 using System;
 using System.Collections.Generic;
 using System.IO;
